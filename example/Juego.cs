@@ -39,7 +39,8 @@ public static class Juego
             Mouse.current.leftButton.Release();
         }
         SceneManager.LoadScene("StartLevel");
-        Engine.Step();
+        // The load, then the first frame, as before anything shows on screen.
+        Engine.Step(2);
     }
 
     public static void Ejecutar(string linea)
