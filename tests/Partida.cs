@@ -78,4 +78,20 @@ public abstract class Partida
         }
         Jugar("mouse up", "wait 1");
     }
+
+    /// <summary>From the start, through the Nextlevel trigger.</summary>
+    protected static void IrAlNivelIntermedio()
+    {
+        Empezar();
+        Andar(0, 1, 210);
+        Andar(1, 0, 85);
+    }
+
+    /// <summary>Walks up the lane beside the track to a door (-1 the right one, 1 the wrong one) and uses it.</summary>
+    protected static void UsarPuerta(int lado)
+    {
+        Andar(lado, 0, 53);
+        Andar(0, 1, 344);
+        Jugar("press Interact", "release Interact");
+    }
 }
