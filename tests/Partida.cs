@@ -34,15 +34,15 @@ public abstract class Partida
     }
 
     /// <summary>Any object of the scene by name, active or not.</summary>
-    protected static GameObject Buscar(string nombre)
-        => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(Arbol).First(g => g.name == nombre);
+    protected static GameObject Buscar(string nombre) => Todos().First(g => g.name == nombre);
+
+    protected static IEnumerable<GameObject> Todos() => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(Arbol);
 
     private static IEnumerable<GameObject> Arbol(GameObject raiz)
         => new[] { raiz }.Concat(raiz.transform.Cast<Transform>().SelectMany(hijo => Arbol(hijo.gameObject)));
 
     /// <summary>Whether a clip plays on any source of the scene, as music or as an effect.</summary>
-    protected static bool Suena(string clip) => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(Arbol)
-        .Select(g => g.GetComponent<AudioSource>())
+    protected static bool Suena(string clip) => Todos().Select(g => g.GetComponent<AudioSource>())
         .Any(s => s != null && ((s.isPlaying && s.clip.name == clip) || (s.oneShotClip != null && s.oneShotClip.name == clip)));
 
     protected static GameObject Jugador => GameObject.FindGameObjectWithTag("Player");
