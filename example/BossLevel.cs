@@ -12,8 +12,9 @@ public static class BossLevel
     public static void Construir()
     {
         Comunes comunes = ObjetosComunes(Clip("BossLevelAmbience", 120f));
-        Jugador(new Vector3(0, 10.8f, -3));
-        Suelo("Ledge", new Vector3(0, 5, 0), new Vector3(8, 10, 8));
+        Jugador(new Vector3(0, 9.95f, -3));
+        // The ledge lies a step below the head's top: only on the head is the player above y 10.
+        Suelo("Ledge", new Vector3(0, 4.575f, 0), new Vector3(8, 9.15f, 8));
         // The arena, with deep water on both sides
         Suelo("Ground", new Vector3(0, -5, 7.5f), new Vector3(20, 10, 35));
         foreach (int lado in new[] { -1, 1 })
@@ -30,7 +31,7 @@ public static class BossLevel
         animator.AddState("Hurt", 1f, "Idle");
         animator.AddState("Death", 2f, null, "PlayDeathSound");
         var controlador = jefe.AddComponent<BossController>();
-        GameObject cabeza = Objeto("Lanzon", new Vector3(0, 8, 7), jefe);
+        GameObject cabeza = Objeto("Lanzon", new Vector3(0, 7.25f, 7), jefe);
         cabeza.tag = "BossHead";
         cabeza.layer = Ground;
         Caja(cabeza, new Vector3(6, 4, 6));
@@ -54,10 +55,10 @@ public static class BossLevel
         // The fight's manager, its triggers, its camera and its screens
         GameObject entrada = Objeto("Entrance", new Vector3(0, 5, 30));
         entrada.AddComponent<Animator>().AddState("Open", 2f);
-        GameObject final = Zona("FinishTrigger", new Vector3(2.5f, 11, -2.5f), new Vector3(2, 2, 2));
+        GameObject final = Zona("FinishTrigger", new Vector3(2.5f, 10.2f, -2.5f), new Vector3(2, 2, 2));
         Con<FinishTrigger>(final, ("Msg", "Press <Interact> to take the treasure"));
         final.SetActive(false);
-        Con<BossTrigger>(Zona("BossTrigger", new Vector3(0, 11, 0), new Vector3(3, 2, 3)), ("Msg", "Press <Interact> to wake the guardian"));
+        Con<BossTrigger>(Zona("BossTrigger", new Vector3(0, 10.2f, 0), new Vector3(3, 2, 3)), ("Msg", "Press <Interact> to wake the guardian"));
         GameObject victoria = Panel("WinUI", comunes.Canvas, false);
         Texto("YouWin", victoria, "You win!");
         GameObject camara = Objeto("BossCamera", new Vector3(0, 12, -12));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -35,7 +36,7 @@ public class BossTests : Partida
         for (int i = 0; i < frames && !hasta(); i++)
         {
             Vector3 p = Jugador.transform.position;
-            Jugar(p.y > 10.5f && p.z < 6f ? "move 0 1" : p.y < 5f && p.y > 0f ? "move 1 -1" : "move 0 0", "wait 1");
+            Jugar(p.y > 9.5f && p.z < 6f ? "move 0 1" : p.y < 5f && p.y > 0f ? "move 1 -1" : "move 0 0", "wait 1");
         }
         Jugar("move 0 0");
     }
@@ -54,7 +55,7 @@ public class BossTests : Partida
         Assert.Same(Buscar("BossZone").GetComponent<BoxCollider>(), Buscar("BossCamera").GetComponent<CinemachineConfiner3D>().BoundingVolume);
         Assert.True(Buscar("BossUI").activeSelf);
         Assert.True(Suena("BossMusicIntro"));
-        Assert.Equal(new Vector3(0, 10.8f, 0), Jugador.GetComponent<PlayerController>().playerRespawnPoint);
+        Assert.Equal(new Vector3(0, 9.95f, 0), Jugador.GetComponent<PlayerController>().playerRespawnPoint);
         Assert.Null(GameObject.Find("BossTrigger"));
     }
 
@@ -139,7 +140,7 @@ public class BossTests : Partida
         for (int i = 0; i < 900 && !Salida.Contains("Current Interactable: FinishTrigger"); i++)
         {
             Vector3 p = Jugador.transform.position, d = Buscar("FinishTrigger").transform.position - p;
-            Jugar(p.y < 5f && p.y > 0f ? "move 1 -1" : p.y > 10.5f ? $"move {Math.Sign(d.x)} {Math.Sign(d.z)}" : "move 0 0", "wait 1");
+            Jugar(p.y < 5f && p.y > 0f ? "move 1 -1" : p.y > 9.5f ? $"move {Math.Sign(d.x)} {Math.Sign(d.z)}" : "move 0 0", "wait 1");
         }
         Jugar("move 0 0");
         Jugar("press Interact", "release Interact", "wait 1");
@@ -174,5 +175,54 @@ public class BossTests : Partida
         Jugar("wait 31");
         Assert.Equal(100f, arriba.anchoredPosition.y);
         Assert.Equal(-100f, abajo.anchoredPosition.y);
+    }
+
+    [Fact]
+    public void HealthDecidesTheAttacksTheCooldownAndWhenHitsCount()
+    {
+        EmpezarPelea();
+        Jugar("wait 250");
+        BossController jefe = Jefe;
+        MethodInfo elegir = typeof(BossController).GetMethod("SelectCurrentAttack", BindingFlags.Instance | BindingFlags.NonPublic);
+        int[] Elegidos(float vida, int anterior)
+        {
+            var ataques = new SortedSet<int>();
+            SceneFile.Set(jefe, "currentHP", vida);
+            for (int i = 0; i < 100; i++)
+            {
+                SceneFile.Set(jefe, "currentAttack", anterior);
+                elegir.Invoke(jefe, null);
+                ataques.Add(Campo<int>(jefe, "currentAttack"));
+            }
+            return ataques.ToArray();
+        }
+        // Never a sweep after a sweep; at half health or below, lower than the last other attack.
+        Assert.Equal(new[] { 1 }, Elegidos(3, 0));
+        Assert.Equal(new[] { 0, 1 }, Elegidos(3, 1));
+        Assert.Equal(new[] { 1, 2 }, Elegidos(2, 0));
+        Assert.Equal(new[] { 0, 1 }, Elegidos(2, 2));
+        Assert.Equal(new[] { 0 }, Elegidos(2, 1));
+        Assert.Equal(new[] { 1, 2, 3 }, Elegidos(1, 0));
+        Assert.Equal(new[] { 0, 1, 2 }, Elegidos(1, 3));
+        SceneFile.Set(jefe, "OnBossHead", true);
+        Assert.Equal(new[] { 1 }, Elegidos(1, 0));
+        jefe.EndAttack();
+        Assert.Equal(1f, Campo<float>(jefe, "cooldownTimer"));
+
+        // One hit per Hurt animation, none once dead.
+        SceneFile.Set(jefe, "currentHP", 3f);
+        jefe.Damage();
+        jefe.Damage();
+        Assert.Equal(2f, Vida);
+        Jugar("wait 70");
+        jefe.Damage();
+        Jugar("wait 70");
+        jefe.Damage();
+        Assert.Equal(0f, Vida);
+        Assert.Equal("Death", Estado(Buscar("Boss")));
+        jefe.Damage();
+        Assert.Equal(0f, Vida);
+        Jugar("wait 130");
+        Assert.True(Suena("BossDeath"));
     }
 }
