@@ -81,7 +81,7 @@ namespace UnityEngine.InputSystem
             foreach (Action<CallbackContext> callback in callbacks?.GetInvocationList() ?? Array.Empty<Delegate>())
                 try
                 {
-                    callback(new CallbackContext { phase = phase, action = this });
+                    callback(new CallbackContext { phase = phase });
                 }
                 catch (Exception e)
                 {
@@ -92,8 +92,6 @@ namespace UnityEngine.InputSystem
         public struct CallbackContext
         {
             internal InputActionPhase phase;
-            public InputAction action { get; internal set; }
-            public bool started => phase == InputActionPhase.Started;
             public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
         }

@@ -130,7 +130,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
-        public static Color black => new Color(0, 0, 0);
     }
 
     public struct Bounds
@@ -151,8 +150,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Collider collider;
-        public float distance;
     }
 
     public struct LayerMask
@@ -168,7 +165,7 @@ namespace UnityEngine
         public static void AddLayer(int layer, string name) => names[layer] = name;
         public static int NameToLayer(string name) => names.FirstOrDefault(n => n.Value == name, new KeyValuePair<int, string>(-1, null)).Key;
         public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Sum(l => 1 << l);
-        public bool Contains(int layer) => (value & (1 << layer)) != 0;
+        internal bool Contains(int layer) => (value & (1 << layer)) != 0;
 
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };

@@ -201,7 +201,7 @@ namespace UnityEngine
                 if (enter <= exit && enter < nearest)
                 {
                     nearest = enter;
-                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * enter, collider = c, distance = enter };
+                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * enter };
                 }
             }
             return nearest < float.PositiveInfinity;

@@ -7,21 +7,19 @@ public class IntermedioTests : Partida
 {
     public IntermedioTests() => IrAlNivelIntermedio();
 
-    private static Transform Generador => Buscar("ObstacleGenerator").transform;
-
     private static int Prioridad(string camara) => Buscar(camara).GetComponent<CinemachineCamera>().Priority;
 
     [Fact]
     public void ObstaclesSpawnFallThroughTheWallRollAndKnockThePlayerBack()
     {
         Assert.Equal("LevelIntermedio1", SceneManager.GetActiveScene().name);
-        while (Generador.childCount == 0)
+        while (Hijos("ObstacleGenerator").Length == 0)
         {
             Jugar("wait 1");
         }
-        Transform primero = Generador.GetChild(0);
+        Transform primero = Hijos("ObstacleGenerator")[0];
         Vector3 salida = primero.position;
-        Bounds caja = Generador.GetComponent<BoxCollider>().bounds;
+        Bounds caja = Buscar("ObstacleGenerator").GetComponent<BoxCollider>().bounds;
         for (int i = 0; i < 3; i++)
         {
             Assert.InRange(salida[i], caja.min[i], caja.max[i]);
@@ -31,7 +29,7 @@ public class IntermedioTests : Partida
         Jugar("wait 20");
         Assert.Equal(salida.z, primero.position.z, 3);
         Jugar("wait 100");
-        Assert.Equal(2, Generador.childCount);
+        Assert.Equal(2, Hijos("ObstacleGenerator").Length);
         Assert.Equal(0.5f, primero.position.y, 2);
         Assert.True(primero.position.z < salida.z - 5f);
 
@@ -55,9 +53,9 @@ public class IntermedioTests : Partida
         Assert.True(NivelIntermedioManager.Instance.GenerarObstaculos);
         Andar(1, 0, 30);
         Assert.False(NivelIntermedioManager.Instance.GenerarObstaculos);
-        int obstaculos = Generador.childCount;
+        int obstaculos = Hijos("ObstacleGenerator").Length;
         Jugar("wait 240");
-        Assert.True(Generador.childCount <= obstaculos);
+        Assert.True(Hijos("ObstacleGenerator").Length <= obstaculos);
     }
 
     [Fact]

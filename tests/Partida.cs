@@ -36,6 +36,8 @@ public abstract class Partida
     /// <summary>Any object of the scene by name, active or not.</summary>
     protected static GameObject Buscar(string nombre) => Todos().First(g => g.name == nombre);
 
+    protected static Transform[] Hijos(string nombre) => Buscar(nombre).transform.Cast<Transform>().ToArray();
+
     protected static IEnumerable<GameObject> Todos() => SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(Arbol);
 
     private static IEnumerable<GameObject> Arbol(GameObject raiz)

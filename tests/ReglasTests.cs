@@ -49,7 +49,7 @@ public class ReglasTests : Partida
 
         // A lost attempt draws nothing more until Restart, which keeps the reference points.
         Jugar("mouse down", "wait 1", "mouse 1147 540", "wait 1", "mouse up", "wait 1");
-        Assert.Equal(1, Buscar("Strokes").transform.childCount);
+        Assert.Single(Hijos("Strokes"));
         Jugar("click Restart", "wait 1", "mouse 773 540", "wait 1", "mouse down", "wait 1");
         for (int x = 820; x <= 1147; x += 47)
         {

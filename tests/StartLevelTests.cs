@@ -26,7 +26,7 @@ public class StartLevelTests : Partida
 
         Jugar("click Settings");
         Assert.True(Buscar("SettingsPanel").activeSelf);
-        Assert.Same(Buscar("SettingsPanel").transform.GetChild(1).gameObject, EventSystem.current.currentSelectedGameObject);
+        Assert.Same(Hijos("SettingsPanel")[1].gameObject, EventSystem.current.currentSelectedGameObject);
         Jugar("submit");
         Assert.False(Buscar("SettingsPanel").activeSelf);
         Assert.Equal("Start", Seleccion);
@@ -132,11 +132,11 @@ public class StartLevelTests : Partida
         Assert.Contains("¡Perdiste!", Salida);
         Assert.True(Buscar("LosePanel").activeSelf);
         Assert.Equal("Restart", EventSystem.current.currentSelectedGameObject.name);
-        Assert.Equal(1, Buscar("Strokes").transform.childCount);
+        Assert.Single(Hijos("Strokes"));
 
         Jugar("submit", "wait 1");
         Assert.False(Buscar("LosePanel").activeSelf);
-        Assert.Equal(0, Buscar("Strokes").transform.childCount);
+        Assert.Empty(Hijos("Strokes"));
 
         // With the keyboard: Jump holds the pencil down while Move steers it.
         Jugar("mouse 773 540", "wait 1", "press Jump", "move 1 0", "wait 57", "release Jump", "move 0 0", "wait 1");
