@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Text;
 using TMPro;
 using Unity.Cinemachine;
@@ -141,7 +140,7 @@ public static class Juego
                 Text t => $" \"{t.text}\"",
                 TextMeshPro t => $" \"{t.text}\"",
                 TextMeshProUGUI t => $" \"{t.text}\"",
-                Slider s => $" value {s.value:0.##}",
+                Slider s => " value " + s.value.ToString("0.##", CultureInfo.InvariantCulture),
                 Animator a => " state " + a.GetCurrentAnimatorClipInfo(0)[0].clip?.name,
                 AudioSource { isPlaying: true } s => " playing " + s.clip.name,
                 AudioSource { oneShotClip: not null } s => " playing " + s.oneShotClip.name,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -20,6 +21,8 @@ public abstract class Partida
     protected Partida()
     {
         Console.SetOut(salida);
+        // The commands are written with invariant numbers.
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Juego.Iniciar();
     }
 
