@@ -68,7 +68,7 @@ namespace UnityEngine
                     b.awoken = true;
                     Send(b, "Awake");
                 }
-                if (b.enabled && !b.onEnabled && b.gameObject.activeInHierarchy) SetEnabled(b, true);
+                if (b.enabled && b.gameObject.activeInHierarchy) SetEnabled(b, true);
             }
         }
 
