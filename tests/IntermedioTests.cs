@@ -53,9 +53,9 @@ public class IntermedioTests : Partida
         Assert.True(NivelIntermedioManager.Instance.GenerarObstaculos);
         Andar(1, 0, 30);
         Assert.False(NivelIntermedioManager.Instance.GenerarObstaculos);
-        int obstaculos = Hijos("ObstacleGenerator").Length;
+        Transform[] antes = Hijos("ObstacleGenerator");
         Jugar("wait 240");
-        Assert.True(Hijos("ObstacleGenerator").Length <= obstaculos);
+        Assert.All(Hijos("ObstacleGenerator"), obstaculo => Assert.Contains(obstaculo, antes));
     }
 
     [Fact]
