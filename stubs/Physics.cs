@@ -64,6 +64,8 @@ namespace UnityEngine
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         static Dictionary<(int, int), (Collider a, Collider b, bool trigger)> touching = new();
         static readonly Dictionary<(int, int), Vector3> impulses = new();
+        // Each collider's body, found once a step.
+        static readonly Dictionary<Collider, Rigidbody> bodies = new(ReferenceEqualityComparer.Instance);
 
         static (int, int) Key(Collider a, Collider b) => a.id < b.id ? (a.id, b.id) : (b.id, a.id);
 
@@ -82,7 +84,7 @@ namespace UnityEngine
 
         static bool Excluded(Collider a, Collider b)
         {
-            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+            Rigidbody ra = bodies[a], rb = bodies[b];
             return ignored.Contains(Key(a, b)) || (ra != null && ra.excludeLayers.Contains(b.gameObject.layer))
                 || (rb != null && rb.excludeLayers.Contains(a.gameObject.layer));
         }
@@ -104,12 +106,14 @@ namespace UnityEngine
         {
             List<Collider> colliders = Colliders();
             impulses.Clear();
-            foreach (Rigidbody body in colliders.Select(c => c.attachedRigidbody).Where(b => b != null && !b.isKinematic).Distinct().ToList())
+            bodies.Clear();
+            colliders.ForEach(c => bodies[c] = c.attachedRigidbody);
+            foreach (Rigidbody body in bodies.Values.Where(b => b != null && !b.isKinematic).Distinct().ToList())
             {
                 if (body.useGravity) body.linearVelocity.y -= 9.81f * deltaTime;
                 body.transform.position += body.linearVelocity * deltaTime;
-                foreach (Collider own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == body))
-                    foreach (Collider other in colliders.Where(c => !c.isTrigger && c.attachedRigidbody != body && !Excluded(own, c)))
+                foreach (Collider own in colliders.Where(c => !c.isTrigger && bodies[c] == body))
+                    foreach (Collider other in colliders.Where(c => !c.isTrigger && bodies[c] != body && !Excluded(own, c)))
                         PushOut(body, own, other);
             }
 
@@ -118,7 +122,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody ra = bodies[a], rb = bodies[b];
                     if ((ra == null && rb == null) || ra == rb || Excluded(a, b)) continue;
                     Vector3 depth = Overlap(a.bounds, b.bounds);
                     if (depth.x > -Touch && depth.y > -Touch && depth.z > -Touch)
