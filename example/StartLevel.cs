@@ -83,7 +83,7 @@ public static class StartLevel
         Caja(plataforma, new Vector3(4, 0.1f, 4));
         Caja(plataforma, new Vector3(4, 1, 4), true, new Vector3(0, 0.55f, 0));
         plataforma.AddComponent<MovingPlatform>();
-        Caja(Objeto("DeathZone", new Vector3(-25, -10, 10)), new Vector3(20, 2, 60)).gameObject.AddComponent<DeathZone>();
+        Caja(Objeto("DeathZone", new Vector3(0, -10, 10)), new Vector3(100, 2, 100)).gameObject.AddComponent<DeathZone>();
         Zona("Nextlevel", new Vector3(12, 1, 28), new Vector3(2, 2, 2)).AddComponent<Nextlevel>();
     }
 }

@@ -9,6 +9,10 @@ public class AbrirMapaInteractable : Interactable
     public GameObject panelMapaTrazo;
     public GameObject mapaUI;
 
+    // Los paneles que ocultó la pausa, para mostrarlos de nuevo al reanudar.
+    private bool panelOcultoPorPausa;
+    private bool mapaOcultoPorPausa;
+
 
     public override bool Interact()
     {
@@ -39,20 +43,35 @@ public class AbrirMapaInteractable : Interactable
 
     void Update()
     {
-        // While the game is paused both panels are hidden every frame, and nothing here reopens
-        // them on unpause.
+        // While the game is paused both panels are hidden every frame; on unpause, those that the
+        // pause hid show again.
         if (Pausa.Instance != null && Pausa.Instance.IsPaused)
         {
             // Desactiva el panel del mapa de trazos mientras el juego está en pausa
             if (panelMapaTrazo.activeSelf)
             {
                 panelMapaTrazo.SetActive(false);
+                panelOcultoPorPausa = true;
             }
 
             if(mapaUI.activeSelf)
             {
                 mapaUI.SetActive(false);
+                mapaOcultoPorPausa = true;
             }
+        }
+        else
+        {
+            if (panelOcultoPorPausa)
+            {
+                panelMapaTrazo.SetActive(true);
+            }
+
+            if (mapaOcultoPorPausa)
+            {
+                mapaUI.SetActive(true);
+            }
+            panelOcultoPorPausa = mapaOcultoPorPausa = false;
         }
     }
 }

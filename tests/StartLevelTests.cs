@@ -70,6 +70,16 @@ public class StartLevelTests : Partida
         Assert.False(Pausa.Instance.IsPaused);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Buscar("PausePanel").activeSelf);
+        Assert.True(Buscar("TracePanel").activeSelf);
+        Assert.True(Buscar("MapUI").activeSelf);
+
+        Jugar("mouse 773 540", "wait 1", "press Jump", "move 1 0", "wait 57", "release Jump", "move 0 0", "wait 1");
+        Assert.Contains("¡Ganaste!", Salida);
+        Assert.True(Jugador.GetComponent<PlayerController>().PuedeMoverse);
+        // After a won trace, a pause shows no panel again.
+        Jugar("press Pause", "wait 1", "press Pause", "wait 1");
+        Assert.False(Buscar("TracePanel").activeSelf);
+        Assert.False(Buscar("MapUI").activeSelf);
     }
 
     [Fact]
@@ -208,7 +218,9 @@ public class StartLevelTests : Partida
         Assert.True(Jugador.transform.position.y > 1f);
         Assert.Equal(0f, Buscar("Shadow").transform.position.y, 2);
         Assert.Equal(Jugador.transform.position.x, Buscar("Shadow").transform.position.x, 2);
-        Andar(1, 0, 130);
+        // Far outside the level, nothing lies below him.
+        Jugador.transform.position = new Vector3(200, 0.8f, 0);
+        Jugar("wait 1");
         Assert.False(Buscar("Shadow").activeSelf);
     }
 
@@ -234,6 +246,13 @@ public class StartLevelTests : Partida
         Assert.True(Jugador.transform.position.x > -15f);
         Jugar("wait 1");
         Assert.False(Jugador.GetComponent<PlayerController>().CanBeHurted());
+
+        // It lies under the whole level: a fall off the front edge respawns him too.
+        Juego.Iniciar();
+        Empezar();
+        Jugar("move 0 -1", "wait 120", "move 0 0", "wait 60");
+        Assert.Equal(0.8f, Jugador.transform.position.y, 1);
+        Assert.True(Jugador.transform.position.z > -10f);
     }
 
     [Fact]
