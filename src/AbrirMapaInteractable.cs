@@ -48,7 +48,7 @@ public class AbrirMapaInteractable : Interactable
         if (Pausa.Instance != null && Pausa.Instance.IsPaused)
         {
             // Desactiva el panel del mapa de trazos mientras el juego está en pausa
-            if (panelMapaTrazo.activeSelf)
+            if (panelMapaTrazo != null && panelMapaTrazo.activeSelf)
             {
                 panelMapaTrazo.SetActive(false);
                 panelOcultoPorPausa = true;

@@ -208,7 +208,7 @@ public class DrawLineMap : MonoBehaviour
 
         if (todosLosPuntosDibujados.Count > 0)
         {
-            float distancia = Vector2.Distance(todosLosPuntosDibujados[todosLosPuntosDibujados.Count - 1], posicionMundoMouse);
+            float distancia = Vector2.Distance(todosLosPuntosDibujados[todosLosPuntosDibujados.Count - 1], posicionMundoMouse - (Vector2)Camera.main.transform.position);
 
             // Adds a point only when it is farther than distanciaMinimaEntrePuntos from the last
             // stored one, so a still cursor does not pile up points.

@@ -31,8 +31,8 @@ public abstract class Interactable : MonoBehaviour
     {
         if (other.CompareTag("Player") && other.TryGetComponent(out PlayerInteract playerInteract))
         {
-            // Sets null whichever interactable is currently registered.
-            playerInteract.SetInteractable(null);
+            // Clears the registration only while it is still this object's.
+            playerInteract.ClearInteractable(this);
         }
     }
 }

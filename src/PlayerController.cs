@@ -216,7 +216,7 @@ public class PlayerController : MonoBehaviour
         // time.
         if (callbackContext.performed && isGrounded && PuedeMoverse && hurtTimer <= 0)
         {
-            rb.linearVelocity = new Vector2(rb.linearVelocity.x, jumpSpeed);
+            rb.linearVelocity = new Vector3(rb.linearVelocity.x, jumpSpeed, rb.linearVelocity.z);
             if (AudioManager.Instance != null)
             {
                 AudioManager.Instance.PlaySoundFXClip(JumpSound, transform.position, 1.0f);
@@ -228,7 +228,7 @@ public class PlayerController : MonoBehaviour
         // Releasing jump while rising cuts upward speed to 25%, e.g. 8 to 2, for a shorter jump.
         if (callbackContext.canceled && rb.linearVelocity.y > 0 && !isGrounded)
         {
-            rb.linearVelocity = new Vector2(rb.linearVelocity.x, rb.linearVelocity.y * 0.25f);
+            rb.linearVelocity = new Vector3(rb.linearVelocity.x, rb.linearVelocity.y * 0.25f, rb.linearVelocity.z);
         }
     }
 
@@ -241,7 +241,7 @@ public class PlayerController : MonoBehaviour
 
     public void EstablecerEmpuje(float fuerza, bool estaSiendoEmpujado)
     {
-        if (!this.estaSiendoEmpujado)
+        if (this.estaSiendoEmpujado != estaSiendoEmpujado)
         {
             this.estaSiendoEmpujado = estaSiendoEmpujado;
         }

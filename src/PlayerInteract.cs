@@ -28,6 +28,14 @@ public class PlayerInteract : MonoBehaviour
         }
     }
 
+    public void ClearInteractable(Interactable interactable)
+    {
+        if (CurrentInteractable == interactable)
+        {
+            SetInteractable(null);
+        }
+    }
+
     public void SetText(string text)
     {
         // Only the first <ActionName> token is replaced, with that action's binding for the

@@ -55,7 +55,9 @@ public class ReglasTests : Partida
         {
             Jugar($"mouse {x} 540", "wait 1");
         }
-        Jugar("mouse up", "wait 1");
+        // A still cursor adds no points, so one stray point keeps the win.
+        Jugar("mouse 1147 640", "wait 20", "mouse up", "wait 1");
+        Assert.Contains("8/9 | 5/5", Salida);
         Assert.Contains("¡Ganaste!", Salida);
     }
 
@@ -79,6 +81,14 @@ public class ReglasTests : Partida
 
         Jugar("wait 20");
         Assert.True(jugador.CanBeHurted());
+        Assert.Equal(-8f, cuerpo.linearVelocity.x, 2);
+
+        // A push set by EstablecerEmpuje ignores input until it is ended.
+        jugador.EstablecerEmpuje(0f, true);
+        Jugar("wait 20");
+        Assert.True(cuerpo.linearVelocity.x > -1f);
+        jugador.EstablecerEmpuje(0f, false);
+        Jugar("wait 1");
         Assert.Equal(-8f, cuerpo.linearVelocity.x, 2);
     }
 
