@@ -217,9 +217,9 @@ public class BossController : MonoBehaviour
     /// With maxHP 3 and scale 0.5 that gives 1, 0.75 and 0.5. The clamp keeps the divisor at least
     /// 1 when maxHP is 1.
     /// </summary>
-    private float GetHPRelatedMultiplier(float timeReduccionEffectiveness = 1f)
+    private float GetHPRelatedMultiplier(float timeReductionEffectiveness = 1f)
     { 
-        return 1 - timeReduccionEffectiveness * timeReductionScale * (maxHP - currentHP) / System.Math.Clamp(maxHP - 1, 1, 100);
+        return 1 - timeReductionEffectiveness * timeReductionScale * (maxHP - currentHP) / System.Math.Clamp(maxHP - 1, 1, 100);
     }    
 
     /// <summary>
@@ -310,7 +310,7 @@ public class BossController : MonoBehaviour
             Debug.Log("Starting Phase 1");
         }
         Rigidbody hand = RightHand ? BossHandR : BossHandL;
-        Rigidbody seclectedHand = RightHand ? BossHandL : BossHandR;
+        Rigidbody selectedHand = RightHand ? BossHandL : BossHandR;
 
         if (attackPhase == 1)
         {
@@ -322,10 +322,10 @@ public class BossController : MonoBehaviour
             if (attackTimer >= 0.5f * GetHPRelatedMultiplier())
             {
                 hand.transform.position = Vector3.MoveTowards(hand.transform.position, targetPosHand, 10 * Time.deltaTime * handsSpeed);
-                seclectedHand.transform.position = Vector3.MoveTowards(seclectedHand.transform.position, targetPosSelectedHand, 20 * Time.deltaTime * handsSpeed);
+                selectedHand.transform.position = Vector3.MoveTowards(selectedHand.transform.position, targetPosSelectedHand, 20 * Time.deltaTime * handsSpeed);
                 // Phase 1 ends early only when both hands are close: the sum of both distances
                 // must be under 6.
-                if ((targetPosHand - hand.transform.position).magnitude + (targetPosSelectedHand - seclectedHand.transform.position).magnitude < 6)
+                if ((targetPosHand - hand.transform.position).magnitude + (targetPosSelectedHand - selectedHand.transform.position).magnitude < 6)
                 {
                     SetAttackTimer( 0.5f * GetHPRelatedMultiplier());
                 }
@@ -348,7 +348,7 @@ public class BossController : MonoBehaviour
         {
 
             Vector3 targetPosSelectedHand = new Vector3((RightHand ? 13.5f : -13.5f), -2, 9.5f);
-            seclectedHand.transform.position = Vector3.MoveTowards(seclectedHand.transform.position, targetPosSelectedHand, 14 * Time.deltaTime * handsSpeed);
+            selectedHand.transform.position = Vector3.MoveTowards(selectedHand.transform.position, targetPosSelectedHand, 14 * Time.deltaTime * handsSpeed);
 
             float speed = (float)(40f * System.Math.Sin(System.Math.PI * System.Math.Clamp(-0.2f + 2 * (totalAttackTime - attackTimer) / totalAttackTime, -0.5f, 0.5f)));
 
@@ -373,7 +373,7 @@ public class BossController : MonoBehaviour
 
             Vector3 targetPosSelectedHand = new Vector3((RightHand ? 10.8f : -10.8f), 9 , 9.5f);
           
-            seclectedHand.transform.position = Vector3.MoveTowards(seclectedHand.transform.position, targetPosSelectedHand, 14 * Time.deltaTime * handsSpeed);
+            selectedHand.transform.position = Vector3.MoveTowards(selectedHand.transform.position, targetPosSelectedHand, 14 * Time.deltaTime * handsSpeed);
 
             // Over 2 s scaled, the hand is driven sideways for the first half and then stopped.
             // Using the same curve at 60, it starts with a brief pull back.

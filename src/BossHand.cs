@@ -161,14 +161,14 @@ public class BossHand : MonoBehaviour
             if (gameObject.transform.parent == this.transform)
                 return;
 
-            PlayerController controler = gameObject.GetComponent<PlayerController>();
+            PlayerController controller = gameObject.GetComponent<PlayerController>();
 
             // Only a player below the hand's pivot is pushed. A player on top is left alone.
-            if (controler.transform.position.y >= this.transform.position.y)
+            if (controller.transform.position.y >= this.transform.position.y)
                 return;
 
             // dirección del empuje
-            Vector3 direccionEmpuje = controler.transform.position - this.transform.position;
+            Vector3 direccionEmpuje = controller.transform.position - this.transform.position;
 
             direccionEmpuje.y = 0;
 
@@ -193,7 +193,7 @@ public class BossHand : MonoBehaviour
             }
 
             // Aplicada a la dirección del empuje
-            controler.EstablecerEmpujeDireccion(fuerzaEmpuje * .3f, direccionEmpuje.normalized, true);
+            controller.EstablecerEmpujeDireccion(fuerzaEmpuje * .3f, direccionEmpuje.normalized, true);
 
             // From here on the player's Rigidbody ignores collisions with the Enemy layer.
             gameObject.GetComponent<Rigidbody>().excludeLayers = LayerMask.GetMask("Enemy");

@@ -11,19 +11,19 @@ public class GeneradorObstaculos : MonoBehaviour
     [SerializeField] private GameObject[] prefabObstaculo;
     [SerializeField] private float tiempoGeneracion = 2f;
     private BoxCollider zonaGeneracion;
-    private Transform Obstaculo;
+    private Transform contenedorObstaculos;
     private void Awake()
     {
         zonaGeneracion = GetComponent<BoxCollider>();
-        Obstaculo = GetComponent<Transform>();
+        contenedorObstaculos = GetComponent<Transform>();
     }
 
     void Start()
     {
-        StartCoroutine(GenerarPbstaculos());
+        StartCoroutine(GenerarObstaculos());
     }
 
-    IEnumerator GenerarPbstaculos()
+    IEnumerator GenerarObstaculos()
     {
         while (true)
         {
@@ -45,7 +45,7 @@ public class GeneradorObstaculos : MonoBehaviour
                 int index = Random.Range(0, prefabObstaculo.Length);
 
                 // Spawned obstacles are parented to the spawner and move with it.
-                Instantiate(prefabObstaculo[index], randomPos, Quaternion.identity, Obstaculo);
+                Instantiate(prefabObstaculo[index], randomPos, Quaternion.identity, contenedorObstaculos);
 
             }
         }

@@ -12,14 +12,14 @@ public class Obstaculo : MonoBehaviour
     [SerializeField] private float fuerzaEmpuje;
     private bool tocoSuelo;
     private Collider ColliderMuro;
-    private Collider CollideraOstaculo;
+    private Collider ColliderObstaculo;
     void Start()
     {
         ColliderMuro = GameObject.FindGameObjectWithTag("Pared 3")?.GetComponent<Collider>();
-        CollideraOstaculo = GetComponent<Collider>();
+        ColliderObstaculo = GetComponent<Collider>();
         // Lets the obstacle pass through the collider of the object tagged "Pared 3".
-        Physics.IgnoreCollision(CollideraOstaculo, ColliderMuro, true);
-        // The obstacle is removed tiernpoVida seconds after spawning, whether or not it ever
+        Physics.IgnoreCollision(ColliderObstaculo, ColliderMuro, true);
+        // The obstacle is removed tiempoVida seconds after spawning, whether or not it ever
         // landed.
         Destroy(gameObject, tiempoVida);
     }
