@@ -13,8 +13,7 @@ public class BlobShadow : MonoBehaviour
         if (Physics.Raycast(new Ray(transform.position - offset * Vector3.up, -Vector3.up), out hit))
         {
             shadow.SetActive(true);
-            Vector3 pos = hit.point;
-            shadow.transform.position = pos;
+            shadow.transform.position = hit.point;
         }
         else
         {

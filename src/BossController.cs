@@ -316,7 +316,7 @@ public class BossController : MonoBehaviour
         {
             // The attacking hand goes out to x ±23 at the player's z, clamped to -6..5. The other
             // hand tucks in near its rest spot.
-            Vector3 targetPosHand = new Vector3((float)(RightHand ? -23 : 23), 15, System.Math.Clamp(BossLevelManager.Instance.Player.transform.position.z,-6,5));
+            Vector3 targetPosHand = new Vector3(RightHand ? -23 : 23, 15, System.Math.Clamp(BossLevelManager.Instance.Player.transform.position.z,-6,5));
             Vector3 targetPosSelectedHand = new Vector3((RightHand ? 13.5f : -13.5f), 4, 9.5f);
 
             if (attackTimer >= 0.5f * GetHPRelatedMultiplier())

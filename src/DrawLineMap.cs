@@ -235,12 +235,11 @@ public class DrawLineMap : MonoBehaviour
 
     Vector2 ObtenerPosicionMouseMundo()
     {
-        Vector2 posicionRaton = currentMousePosition;
         // The screen depth is the camera's distance to the stroke plane, so the converted point
         // lands on that plane.
         float distanciaCamara = Mathf.Abs(contenedorTrazos.position.z - Camera.main.transform.position.z);
 
-        Vector3 posicionRatonPantalla = new Vector3(posicionRaton.x, posicionRaton.y, distanciaCamara);
+        Vector3 posicionRatonPantalla = new Vector3(currentMousePosition.x, currentMousePosition.y, distanciaCamara);
         return (Vector2)Camera.main.ScreenToWorldPoint(posicionRatonPantalla);
     }
 
@@ -282,7 +281,7 @@ public class DrawLineMap : MonoBehaviour
             }
         }
 
-        float precisionCruzada = ((float)puntosDibujadosValidos / (float)todosLosPuntosDibujados.Count) * ((float)puntosReferenciaCubiertos / (float)puntosReferencia.Count) * 100f;
+        float precisionCruzada = ((float)puntosDibujadosValidos / todosLosPuntosDibujados.Count) * ((float)puntosReferenciaCubiertos / puntosReferencia.Count) * 100f;
         Debug.Log($"{puntosDibujadosValidos}/{todosLosPuntosDibujados.Count} | {puntosReferenciaCubiertos}/{puntosReferencia.Count}");
         if (precisionCruzada >= precisionParaVictoria)
         {

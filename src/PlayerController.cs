@@ -127,8 +127,6 @@ public class PlayerController : MonoBehaviour
 
     private void Visuals()
     {
-        Vector3 velocity = rb.linearVelocity;
-        velocity.y = 0;
         if (PuedeMoverse)
         {
             //Gira si necesario
